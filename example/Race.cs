@@ -95,6 +95,10 @@ public static class Race
         GameObject canvas = new GameObject("Canvas");
         GameObject tiltGuide = new GameObject("TiltGuide");
         tiltGuide.transform.SetParent(canvas.transform);
+        GameObject controls = new GameObject("Controls");
+        controls.transform.SetParent(canvas.transform);
+        controls.SetActive(false);
+        canvas.AddComponent<GuiManager>().Controls = controls;
         dog.AddComponent<HurdlesCollision>().TiltGuide = tiltGuide;
     }
 

@@ -61,7 +61,9 @@ public class RaceTests
         Assert.Equal(4, gameplay.view);
         Assert.Equal(0f, Dog.transform.position.z);
         Assert.False(DogController.startRace);
+        Assert.Null(GameObject.Find("Controls"));
         Play("wait 0.3");
+        Assert.NotNull(GameObject.Find("Controls"));
         Assert.Equal(0, gameplay.view);
         Assert.Equal(4f, Speed);
         Assert.True(DogController.startRace);
@@ -135,6 +137,17 @@ public class RaceTests
         Assert.InRange(Speed, 3.5f, 4f);
         Play("wait 0.2");
         Assert.Equal("Base Layer.Run", State);
+    }
+
+    [Fact]
+    public void SwipeUpStopsTheWalkSoundAndNeighsAndSwipeDownDoesNot ()
+    {
+        Play("wait 2", "touch Began 300", "press OnTouchJump", "wait 0.1", "touch Ended 100", "press OnTouchJump", "wait 0.1");
+        Assert.Equal(1, Count("play walk"));
+        Assert.Equal(0, Count("stop walk"));
+        Play("touch Began 100", "press OnTouchJump", "wait 0.1", "touch Ended 300", "press OnTouchJump", "wait 0.1");
+        Assert.Equal(1, Count("stop walk"));
+        Assert.Equal(1, Count("play neigh"));
     }
 
     [Fact]
