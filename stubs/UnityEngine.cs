@@ -342,11 +342,12 @@ namespace UnityEngine
 
     public class WaitForSeconds
     {
-        internal float seconds, due;
+        internal float due;
 
+        // A routine makes its wait as it yields it, so the game time now is when the wait starts.
         public WaitForSeconds (float seconds)
         {
-            this.seconds = seconds;
+            due = Time.time + seconds;
         }
     }
 
@@ -471,10 +472,6 @@ namespace UnityEngine
             if(!routine.MoveNext())
             {
                 routines.Remove(routine);
-            }
-            else if(routine.Current is WaitForSeconds w)
-            {
-                w.due = Time.time + w.seconds;
             }
         }
     }
