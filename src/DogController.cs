@@ -235,6 +235,7 @@ public class DogController : MonoBehaviour
          while(speed > 10)
          {
              speed -= 0.5f;
+             yield return null;
          }
         yield return null;
     }
@@ -247,6 +248,7 @@ public class DogController : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         while(speed > prevSpeed){
             speed -= 0.5f;
+            yield return null;
         }
         yield return null;
     }
@@ -344,6 +346,9 @@ public class DogController : MonoBehaviour
 
     IEnumerator ClickEvent()
     {
+        // Clears a flag left when the second press of a double tap started no Jump of its own.
+        isDoubleClick = false;
+
         // Waiting for the end of the frame keeps the press that called Jump from being read as the
         // second tap.
         yield return new WaitForEndOfFrame();
@@ -403,8 +408,8 @@ public class DogController : MonoBehaviour
         {
             if(Input.GetTouch(0).phase == TouchPhase.Began)
             {
-                // Spos and Fpos persist between calls, so the comparison uses the last recorded
-                // start and end heights.
+                // Spos persists between calls, so the comparison at Ended uses this touch's start
+                // and end heights.
                 Spos = Input.GetTouch(0).position.y;
             }
         }
@@ -419,7 +424,7 @@ public class DogController : MonoBehaviour
 
         if(Input.touchCount > 0)
         {
-            if(Input.GetTouch(0).phase != TouchPhase.Moved)
+            if(Input.GetTouch(0).phase == TouchPhase.Ended)
             {
                 // A positive difference means an upward swipe.
                 if(Fpos - Spos > 0)

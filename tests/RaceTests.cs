@@ -134,9 +134,11 @@ public class RaceTests
         Assert.InRange(Speed, 11.9f, 12f);
         Play("wait 0.5");
         Assert.Equal("Base Layer.Jump", State);
-        Assert.InRange(Speed, 3.5f, 4f);
-        Play("wait 0.2");
+        Play("wait 0.3");
         Assert.Equal("Base Layer.Run", State);
+        Assert.InRange(Speed, 3.5f, 4f);
+        Play("press Jump", "wait 0.1", "press OnTouchJump", "wait 1", "press Jump", "wait 0.35");
+        Assert.Equal("Base Layer.LowJump", State);
     }
 
     [Fact]
