@@ -298,22 +298,22 @@ public class DogController : MonoBehaviour
             speed -= 0.5f * Time.deltaTime;
         }
 
-        AnimatorStateInfo i = _animator.GetCurrentAnimatorStateInfo (0);
+        AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo (0);
         // Jumps hand back to run at 70% of their clip rather than waiting for the clip to end.
-        if( i.fullPathHash == jumpstate && i.normalizedTime > 0.7 )
+        if( stateInfo.fullPathHash == jumpstate && stateInfo.normalizedTime > 0.7 )
         {
             _animator.SetTrigger (runHash);
         }
-        else if(i.fullPathHash == lowjumpstate && i.normalizedTime > 0.7 )
+        else if(stateInfo.fullPathHash == lowjumpstate && stateInfo.normalizedTime > 0.7 )
         {
             _animator.SetTrigger (runHash);
         }
         //the second of my upated in the wolf's howling and get down its head
-        if(i.fullPathHash == starthowlingstate && i.normalizedTime > 1.0f )
+        if(stateInfo.fullPathHash == starthowlingstate && stateInfo.normalizedTime > 1.0f )
         {
             _animator.SetTrigger (endHowling);
         }
-        else if(i.fullPathHash == endhowlingstate && i.normalizedTime > 1.0f )
+        else if(stateInfo.fullPathHash == endhowlingstate && stateInfo.normalizedTime > 1.0f )
         {
             _animator.SetTrigger (idleHash);
         }
@@ -333,12 +333,12 @@ public class DogController : MonoBehaviour
         }
 
         //animator for Level Fail
-        if(i.fullPathHash == deathstate && i.normalizedTime > 1.0f)
+        if(stateInfo.fullPathHash == deathstate && stateInfo.normalizedTime > 1.0f)
         {
             // Death plays through to stand-up, and stand-up ends in PowerRegain.
             _animator.SetTrigger (standupHash);
         }
-        else if(i.fullPathHash == standupstate && i.normalizedTime > 1.0f)
+        else if(stateInfo.fullPathHash == standupstate && stateInfo.normalizedTime > 1.0f)
         {
             StartCoroutine(PowerRegain());
         }
