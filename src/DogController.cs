@@ -47,7 +47,7 @@ public class DogController : MonoBehaviour
     private int deathHash = Animator.StringToHash ("death");
     //
     private int startHowlHash = Animator.StringToHash ("starthowl");
-    private int endHowling = Animator.StringToHash ("endhowl");
+    private int endHowlHash = Animator.StringToHash ("endhowl");
     private int howlingHash = Animator.StringToHash ("howling");
 
     private int idleHash = Animator.StringToHash ("idle");
@@ -311,7 +311,7 @@ public class DogController : MonoBehaviour
         //the second of my upated in the wolf's howling and get down its head
         if(stateInfo.fullPathHash == starthowlingstate && stateInfo.normalizedTime > 1.0f )
         {
-            _animator.SetTrigger (endHowling);
+            _animator.SetTrigger (endHowlHash);
         }
         else if(stateInfo.fullPathHash == endhowlingstate && stateInfo.normalizedTime > 1.0f )
         {
