@@ -58,7 +58,7 @@ public class HurdlesCollision : MonoBehaviour
 
     void OnTriggerEnter(Collider col)
     {
-        if(col.GetComponent<Collider>().gameObject.tag == "Finish" && HorseController.FinishLine > 1 && Application.loadedLevel != 1)
+        if(col.gameObject.tag == "Finish" && HorseController.FinishLine > 1 && Application.loadedLevel != 1)
         {
         }
     }
